@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using System.IO;
 using Subtitle_Monster.src;
-using CookComputing.XmlRpc;
 using OSDBnet;
 using Subtitle_Monster.pages;
 using System.ComponentModel;
@@ -33,7 +32,7 @@ namespace Subtitle_Monster
         private static long TODAY = DateTime.Now.Ticks;
         private static string AppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
         public static List<String> finalFnames = new List<String>();
-        public static Dictionary<String, int> FinalResults = new Dictionary<String, int>();
+        public static List<KeyValuePair<String, int>> FinalResults = new List<KeyValuePair<String, int>>();
         private Dictionary<long, int> DownloadCounts = new Dictionary<long, int>();
         private Misc miscFuncs = new Misc();
         public static IList<Language> Languages;
@@ -48,6 +47,7 @@ namespace Subtitle_Monster
         public MainWindow()
         {
             InitializeComponent();
+            InitializeBackgroundWorker();
 
             try
             {
@@ -99,10 +99,12 @@ namespace Subtitle_Monster
             int processGood = 0;
             int i = 0;
             FinalResults.Clear();
+            finalFnames.Clear();
             foreach (var info in infoTabHold)
             {
                 if (BackgroundWorker1.CancellationPending==true)
                 {
+                    e.Cancel = true;
                     return;
                 }
                 // Integer percentage of movies finished so far, computed before the current one
@@ -125,6 +127,7 @@ namespace Subtitle_Monster
                         }
                         if (BackgroundWorker1.CancellationPending == true)
                         {
+                            e.Cancel = true;
                             return;
                         }
                         i = processed * 100 / MOVIES_FOUND; System.Threading.Thread.Sleep(500);
@@ -143,14 +146,8 @@ namespace Subtitle_Monster
                         {
                             processGood++;
                         }
-                        // FinalResults is keyed by display name plus reason, so two movies with
-                        // the same name and outcome in one run would make Add throw and end the
-                        // worker with an error.
-                        FinalResults.Add(movie + reason, quality);
+                        FinalResults.Add(new KeyValuePair<String, int>(movie + reason, quality));
                         finalFnames.Add(miscFuncs.getMovieDir() + Path.DirectorySeparatorChar + movie);
-                        // Each file in a multi-file folder counts toward progress here, and the
-                        // folder itself is counted again below, so the percentage can run ahead of
-                        // the real count.
                         processed++;
                     }
                 }
@@ -170,10 +167,10 @@ namespace Subtitle_Monster
                     {
                         processGood++;
                     }
-                    FinalResults.Add(mName + reason, quality);
+                    FinalResults.Add(new KeyValuePair<String, int>(mName + reason, quality));
                     finalFnames.Add(miscFuncs.getMovieFileName());
+                    processed++;
                 }
-                processed++;
             }
             // The final report always says 100 regardless of how many percent steps were reported
             // before.
@@ -242,6 +239,7 @@ namespace Subtitle_Monster
             String lastDir = "";
             String nukeDir = "";
             bool added = false;
+            int dirFound = 0;
             infoTabHold.Clear();
             MOVIES_FOUND = 0;
             // Files are visited in directory order; the grouping below relies on all files of one
@@ -276,6 +274,7 @@ namespace Subtitle_Monster
                     lastDir = curDir;
                     infoTabHold.Add(curDir);
                     added = false;
+                    dirFound = 0;
                 }
      
                    
@@ -287,6 +286,7 @@ namespace Subtitle_Monster
                     {
                         nukeDir = curDir;
                         infoTabHold.RemoveAt(infoTabHold.Count - 1);
+                        MOVIES_FOUND -= dirFound;
                         added = true;
                         continue;
                     }
@@ -319,6 +319,7 @@ namespace Subtitle_Monster
                     infoTabHold[infoTabHold.Count - 1] += ";" + currFileName;
                     added = true;
                     MOVIES_FOUND++;
+                    dirFound++;
                 }
             }
             // The last folder never triggers a folder change, so its empty entry is removed here.
@@ -377,9 +378,6 @@ namespace Subtitle_Monster
             BTNmovieFolder.IsEnabled = false;
             magicButton.Visibility = Visibility.Collapsed;
             magicButtonStop.Visibility = Visibility.Visible;
-            InitializeBackgroundWorker();
-            // InitializeBackgroundWorker is called on each start and attaches the handlers again
-            // every time.
             BackgroundWorker1.RunWorkerAsync(infoTabHold);
         }
         /// <summary>Iterates through all the sub titles for the given movie and its parameters</summary>
@@ -396,6 +394,7 @@ namespace Subtitle_Monster
             bool one = (bool)Properties.Settings.Default["downOnlyOne"];
 
             var hashs = new Dictionary<String, Subtitle>();
+            var hashQuals = new Dictionary<String, int>();
             String[] languages = Properties.Settings.Default["Languages"].ToString().Split(';');
             // Split on an empty setting yields one empty string, not an empty array, so the second
             // test is what catches no languages selected.
@@ -440,24 +439,18 @@ namespace Subtitle_Monster
                     }
                     int qual = miscFuncs.isThisSubCompatible(fNameNew, Path.GetFileNameWithoutExtension(sub.SubtitleFileName), sub.MovieName, true);
                     // A tie on quality goes to an English subtitle. hashs keeps, per language, the
-                    // sub that last raised or tied the overall best, not the best for that
-                    // language.
+                    // best sub of that language by the same rule.
                     if (maxQual < qual || (maxQual == qual && sub.LanguageId=="eng"))
                     {
                         maxQual = qual;
                         bestSub = sub;
-                        if (!one)
-                        {
-                            if (hashs.ContainsKey(sub.LanguageId))
-                            {
-                                hashs[sub.LanguageId] = sub;
-                            }
-                            else
-                            {
-                                hashs.Add(sub.LanguageId, sub);
-                            }
-                        }
                         finalquality = maxQual;
+                    }
+                    hashQuals.TryGetValue(sub.LanguageId, out int langQual);
+                    if (!one && (langQual < qual || (langQual == qual && sub.LanguageId == "eng")))
+                    {
+                        hashQuals[sub.LanguageId] = qual;
+                        hashs[sub.LanguageId] = sub;
                     }
                 }
             }

@@ -61,6 +61,7 @@ namespace Subtitle_Monster.pages
                 Properties.Settings.Default["downOnlyOne"] = radDownOnlyOne.IsChecked;
                 Properties.Settings.Default["saveMasterCopy"] = cbMasterCopy.IsChecked;
                 Properties.Settings.Default["skipSome"] = cbSkipSome.IsChecked;
+                Properties.Settings.Default["subQuality"] = (int)slSubQuality.Value;
 
                 // Saved as IDs each followed by ";", e.g. "eng;fre;". Page_Loaded splits on ";",
                 // so the trailing empty entry is harmless.

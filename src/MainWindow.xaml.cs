@@ -53,7 +53,7 @@ namespace Subtitle_Monster
             {
                 
                 string usern = Properties.Settings.Default["username"].ToString();
-                string passw = Properties.Settings.Default["password"].ToString();
+                string passw = settingsPage.savedPassword();
                 if (usern != "" && usern != "Username" && passw != "")
                 {
                     osdb = Osdb.Login(usern, passw, "eng", USER_AGENT);
@@ -66,12 +66,17 @@ namespace Subtitle_Monster
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                osdb = Osdb.Login("eng", USER_AGENT);
+                try
+                {
+                    osdb = Osdb.Login("eng", USER_AGENT);
+                }
+                catch { }
                 BTNmovieFolder.IsEnabled = false;
             }
             finally
             {
-                Languages = osdb.GetSubLanguages();
+                // With no connection at all the window still opens, with no languages to choose.
+                Languages = osdb != null ? osdb.GetSubLanguages() : new List<Language>();
             }
         }
 
@@ -440,14 +445,14 @@ namespace Subtitle_Monster
                     int qual = miscFuncs.isThisSubCompatible(fNameNew, Path.GetFileNameWithoutExtension(sub.SubtitleFileName), sub.MovieName, true);
                     // A tie on quality goes to an English subtitle. hashs keeps, per language, the
                     // best sub of that language by the same rule.
-                    if (maxQual < qual || (maxQual == qual && sub.LanguageId=="eng"))
+                    if (bestSub == null || maxQual < qual || (maxQual == qual && sub.LanguageId=="eng"))
                     {
                         maxQual = qual;
                         bestSub = sub;
                         finalquality = maxQual;
                     }
                     hashQuals.TryGetValue(sub.LanguageId, out int langQual);
-                    if (!one && (langQual < qual || (langQual == qual && sub.LanguageId == "eng")))
+                    if (!one && (!hashs.ContainsKey(sub.LanguageId) || langQual < qual || (langQual == qual && sub.LanguageId == "eng")))
                     {
                         hashQuals[sub.LanguageId] = qual;
                         hashs[sub.LanguageId] = sub;
@@ -461,8 +466,7 @@ namespace Subtitle_Monster
             {
                 return finalquality;
             }
-            // bestSub is non-null here because finalquality only becomes non-zero when a sub was
-            // chosen.
+            // bestSub is non-null here because the first sub of a selected language is always taken.
             if (getImdb == true)
             {
                 String noNfo = "=========== Subtitle Monster =============";
@@ -646,7 +650,7 @@ namespace Subtitle_Monster
             // The counts are persisted only on close; a crash loses downloads counted this
             // session.
             Misc.DictWrite(DownloadCounts, AppDataPath + "\\SubtitleMonster\\monsterdown.mds");
-            osdb.Dispose();
+            osdb?.Dispose();
         }
     }
 }

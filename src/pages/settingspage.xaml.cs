@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -57,7 +59,8 @@ namespace Subtitle_Monster.pages
             try
             {
                 Properties.Settings.Default["username"] = osUsername.Text;
-                Properties.Settings.Default["password"] = osPassword.Password;
+                // Stored encrypted for the current Windows user; savedPassword reads it back.
+                Properties.Settings.Default["password"] = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(osPassword.Password), null, DataProtectionScope.CurrentUser));
                 Properties.Settings.Default["downOnlyOne"] = radDownOnlyOne.IsChecked;
                 Properties.Settings.Default["saveMasterCopy"] = cbMasterCopy.IsChecked;
                 Properties.Settings.Default["skipSome"] = cbSkipSome.IsChecked;
@@ -106,12 +109,27 @@ namespace Subtitle_Monster.pages
             }
         }
 
+        /// <summary>The saved password, decrypted</summary>
+        public static string savedPassword()
+        {
+            string stored = Properties.Settings.Default["password"].ToString();
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.CurrentUser));
+            }
+            catch
+            {
+                // Empty, or saved in plain text by an earlier version
+                return stored;
+            }
+        }
+
         private void Page_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             updateSliderQuality();
 
             // The password box cannot bind Password, so it is filled by hand here.
-            osPassword.Password = Subtitle_Monster.Properties.Settings.Default["password"].ToString();
+            osPassword.Password = savedPassword();
 
             string[] allLang = Subtitle_Monster.Properties.Settings.Default["Languages"].ToString().Split(';');
 

@@ -451,8 +451,7 @@ namespace Subtitle_Monster
                         bestSub = sub;
                         finalquality = maxQual;
                     }
-                    hashQuals.TryGetValue(sub.LanguageId, out int langQual);
-                    if (!one && (!hashs.ContainsKey(sub.LanguageId) || langQual < qual || (langQual == qual && sub.LanguageId == "eng")))
+                    if (!one && (!hashQuals.TryGetValue(sub.LanguageId, out int langQual) || langQual < qual || (langQual == qual && sub.LanguageId == "eng")))
                     {
                         hashQuals[sub.LanguageId] = qual;
                         hashs[sub.LanguageId] = sub;

@@ -259,7 +259,7 @@ namespace Subtitle_Monster
                 {
                     continue;
                 }
-                String extyy = Path.GetExtension(item);
+                String extension = Path.GetExtension(item);
                 String currFileName = Path.GetFileName(item);
                 String fileName = Path.GetFileNameWithoutExtension(item).ToLower();
 
@@ -285,7 +285,7 @@ namespace Subtitle_Monster
                    
                 // With skipSome set, any existing .srt or .sub removes the whole folder entry;
                 // added is set true so the folder-change check does not remove a second entry.
-                if ((extyy == ".srt" || extyy == ".sub"))
+                if ((extension == ".srt" || extension == ".sub"))
                 {
                     if ((bool)Properties.Settings.Default["skipSome"])
                     {
@@ -296,7 +296,7 @@ namespace Subtitle_Monster
                         continue;
                     }
                 }
-                if (extyy == ".nfo")
+                if (extension == ".nfo")
                 {
                     try
                     {
@@ -319,7 +319,7 @@ namespace Subtitle_Monster
 
                 
                 // Sample clips and subtitle files are not counted as movies.
-                if (!fileName.EndsWith("sample") && extyy != ".srt" && extyy != ".sub")
+                if (!fileName.EndsWith("sample") && extension != ".srt" && extension != ".sub")
                 {
                     infoTabHold[infoTabHold.Count - 1] += ";" + currFileName;
                     added = true;
@@ -523,12 +523,12 @@ namespace Subtitle_Monster
                 {
                     // Copies the best subtitle's language file to an untagged name so players find
                     // a default.
-                    String eng = miscFuncs.getMovieDir() + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(movie) + "." + bestSub.LanguageId + Path.GetExtension(bestSub.SubtitleFileName);
+                    String bestLangFile = miscFuncs.getMovieDir() + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(movie) + "." + bestSub.LanguageId + Path.GetExtension(bestSub.SubtitleFileName);
                     String orig = miscFuncs.getMovieDir() + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(movie) + Path.GetExtension(bestSub.SubtitleFileName);
 
                     try
                     {
-                        File.Copy(eng, orig, true);
+                        File.Copy(bestLangFile, orig, true);
                     }
                     catch { }
                 }

@@ -98,7 +98,7 @@ namespace Subtitle_Monster.pages
         /// Lists only the immediate subfolders, so the tree loads one level per selection.
         /// Unreadable folders leave the item empty without an error.
         /// </summary>
-        private void popuplateTreeDir(TreeViewItem selItem, string Dir)
+        private void populateTreeDir(TreeViewItem selItem, string Dir)
         {
             try
             {
@@ -123,7 +123,7 @@ namespace Subtitle_Monster.pages
             // subfolders stays empty and is read again each time it is selected.
             if (selItem != null && !selItem.HasItems)
             {
-                popuplateTreeDir(selItem, GetListFullPath(selItem));
+                populateTreeDir(selItem, GetListFullPath(selItem));
             }
         }
 

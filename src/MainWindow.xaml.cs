@@ -223,7 +223,7 @@ namespace Subtitle_Monster
             {
                 prgBar.IsIndeterminate = false;
             }
-            prgBar.Value = (double)e.ProgressPercentage;
+            prgBar.Value = e.ProgressPercentage;
             lblStatus.Text = e.UserState as String;
             // The quota counter is updated from the worker thread inside processMovieForSub and
             // only read here on the UI thread.
@@ -422,8 +422,7 @@ namespace Subtitle_Monster
             {
                 return 0;
             }
-            int subCount = subtitles.Count;
-            if (subCount == 0)
+            if (subtitles.Count == 0)
             {
                 return 0;
             }
@@ -431,7 +430,6 @@ namespace Subtitle_Monster
             Subtitle bestSub = null;
             String fNameNew = Path.GetFileNameWithoutExtension(movie);
             bool getImdb = (imdb == "");
-            int finalquality = 0;
             foreach (var sub in subtitles)
             {
                 if (languages.Contains(sub.LanguageId))
@@ -449,7 +447,6 @@ namespace Subtitle_Monster
                     {
                         maxQual = qual;
                         bestSub = sub;
-                        finalquality = maxQual;
                     }
                     if (!one && (!hashQuals.TryGetValue(sub.LanguageId, out int langQual) || langQual < qual || (langQual == qual && sub.LanguageId == "eng")))
                     {
@@ -461,9 +458,9 @@ namespace Subtitle_Monster
  
             // Below the required quality nothing is written or downloaded, and the caller records
             // the movie as failed.
-            if (finalquality < (int)Properties.Settings.Default["subQuality"])
+            if (maxQual < (int)Properties.Settings.Default["subQuality"])
             {
-                return finalquality;
+                return maxQual;
             }
             // bestSub is non-null here because the first sub of a selected language is always taken.
             if (getImdb == true)
@@ -533,7 +530,7 @@ namespace Subtitle_Monster
                     catch { }
                 }
             }
-            return finalquality;
+            return maxQual;
         }
         #endregion
 

@@ -83,11 +83,11 @@ namespace Subtitle_Monster.pages
 
                 if (s.EndsWith("\\"))
                 {
-                    fullPath = (string)selItem.Header + fullPath;
+                    fullPath = s + fullPath;
                 }
                 else
                 {
-                    fullPath = (string)selItem.Header + "\\" + fullPath;
+                    fullPath = s + "\\" + fullPath;
                 }
             }
 

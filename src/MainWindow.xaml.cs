@@ -616,7 +616,7 @@ namespace Subtitle_Monster
 
         private void mainFrame_LoadCompleted(object sender, NavigationEventArgs e)
         {
-            //Empty content. Might be first load six newly navigated
+            //Empty content. Might be first load or newly navigated
             if (e.Content == (object)"")
             {
                 return;
@@ -631,7 +631,7 @@ namespace Subtitle_Monster
                 To = 1,
                 Duration = new Duration(ts)
             };
-            //styboard cannot be applied to inline primivite frame content. casting to page
+            //storyboard cannot be applied to inline primitive frame content. casting to page
             Page _page = (Page)e.Content;
 
             //set animation transitions for opacity. goes from 0 to 1 in about a second.
